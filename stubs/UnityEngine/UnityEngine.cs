@@ -223,11 +223,13 @@ namespace UnityEngine
         private float Sweep(int axis, float d)
         {
             const float e = 1e-4f;
+            Vector3 lo = min, hi = max;
             foreach (Collider c in Engine.Solids())
             {
-                if (c.min[1 - axis] >= max[1 - axis] - e || min[1 - axis] >= c.max[1 - axis] - e)
+                Vector3 cLo = c.min, cHi = c.max;
+                if (cLo[1 - axis] >= hi[1 - axis] - e || lo[1 - axis] >= cHi[1 - axis] - e)
                     continue; // not across the way
-                float gap = d > 0 ? c.min[axis] - max[axis] : c.max[axis] - min[axis];
+                float gap = d > 0 ? cLo[axis] - hi[axis] : cHi[axis] - lo[axis];
                 if (d > 0 && gap > -e && gap < d)
                     d = Math.Max(gap, 0);
                 if (d < 0 && gap < e && gap > d)
@@ -258,18 +260,20 @@ namespace UnityEngine
             float best = maxDistance;
             foreach (Collider c in Engine.Solids())
             {
+                Vector3 lo = c.min, hi = c.max;
                 float near = 0, far = maxDistance;
                 bool holds = true;
                 for (int i = 0; i < 2; i++)
                 {
-                    holds &= origin[i] >= c.min[i] && origin[i] <= c.max[i];
+                    bool inside = origin[i] >= lo[i] && origin[i] <= hi[i];
+                    holds &= inside;
                     if (direction[i] == 0)
                     {
-                        if (origin[i] < c.min[i] || origin[i] > c.max[i])
+                        if (!inside)
                             near = float.MaxValue;
                         continue;
                     }
-                    float a = (c.min[i] - origin[i]) / direction[i], b = (c.max[i] - origin[i]) / direction[i];
+                    float a = (lo[i] - origin[i]) / direction[i], b = (hi[i] - origin[i]) / direction[i];
                     near = Math.Max(near, Math.Min(a, b));
                     far = Math.Min(far, Math.Max(a, b));
                 }
