@@ -143,8 +143,7 @@ public class PlayerController : MonoBehaviour
         if (Physics.Raycast(new Vector3(transform.position.x - 0.5f, transform.position.y, transform.position.z), Vector3.down, out hit, (objectHeight / 2) + 0.025f) ||
             Physics.Raycast(new Vector3(transform.position.x + 0.5f, transform.position.y, transform.position.z), Vector3.down, out hit, (objectHeight / 2) + 0.025f))
         {
-            // If both rays hit, hit holds the right ray's result, because the second cast also ran
-            // and overwrote it.
+            // If both rays hit, hit holds the left ray's result, because || skips the second cast.
             if (hit.collider.gameObject.tag == "Floor")
             {
                 return true;
