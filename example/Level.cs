@@ -134,7 +134,7 @@ public class Level
             MethodInfo method = name == null ? null : typeof(UIManager).GetMethod(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
             if (method == null)
                 return name + " is no method";
-            method.Invoke(ui, method.GetParameters().Select((p, i) => (object)words.ElementAtOrDefault(i + 2)).ToArray());
+            method.Invoke(ui, method.GetParameters().Select((p, i) => words.ElementAtOrDefault(i + 2)).ToArray());
             return null;
         }
         if (!int.TryParse(words[0], out int frames))
