@@ -99,7 +99,7 @@ public class InteractiveObjectController : MonoBehaviour
                             direction = !direction; //Change direction
                     }
                     //Down
-                    if (this.transform.position.y > initY - 0.5f && !direction) //Check distance Down------------------dis - 0.5 for inacuracy
+                    if ((this.transform.position.y > initY - 0.5f || !touchingBigBoye) && !direction) //Check distance Down------------------dis - 0.5 for inacuracy
                     {
                         this.transform.position = new Vector3(this.transform.position.x, this.transform.position.y - moveSpeed * Time.deltaTime); //Move Platform
                         // Holding the turn while BigBoye stands on the platform keeps it moving

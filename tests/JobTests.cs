@@ -226,6 +226,9 @@ public class JobTests
         Run(50);
         Assert.Equal(y, Y(level.platform));
         Assert.InRange(y, -0.8f, -0.7f); // half a unit under where it started
+        Run(1, KeyCode.Alpha2);
+        Run(50, KeyCode.LeftArrow); // he walks off, and it goes on up
+        Assert.True(Y(level.platform) > y + 1);
     }
 
     [Fact]
