@@ -140,10 +140,10 @@ public class PlayerController : MonoBehaviour
     private bool TouchingGround() //Smaller havles means more space it ground for player
     {
         RaycastHit hit;
-        if (Physics.Raycast(new Vector3(transform.position.x - 0.5f, transform.position.y, transform.position.z), Vector3.down, out hit, (objectHeight / 2) + 0.025f) ||
+        if (Physics.Raycast(new Vector3(transform.position.x - 0.5f, transform.position.y, transform.position.z), Vector3.down, out hit, (objectHeight / 2) + 0.025f) && hit.collider.gameObject.tag == "Floor" ||
             Physics.Raycast(new Vector3(transform.position.x + 0.5f, transform.position.y, transform.position.z), Vector3.down, out hit, (objectHeight / 2) + 0.025f))
         {
-            // If both rays hit, hit holds the left ray's result, because || skips the second cast.
+            // The right ray is cast only when the left one finds no Floor; hit then holds its result.
             if (hit.collider.gameObject.tag == "Floor")
             {
                 return true;

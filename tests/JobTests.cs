@@ -110,6 +110,12 @@ public class JobTests
         Run(1, KeyCode.Alpha2);
         Run(10, KeyCode.UpArrow);
         Assert.Equal(0.5f, Y(level.bigBoye), 3);
+        Place(level.lilBoye, 0, 0.5f);
+        Run(1, KeyCode.Alpha1);
+        Place(level.door.gameObject, 6, -1.99f); // its top just over the floor's
+        Place(level.lilBoye, 6.6f, 0.51f); // the left ray finds the door, the right one the floor
+        Run(1, KeyCode.UpArrow);
+        Assert.True(Y(level.lilBoye) > 0.6f);
     }
 
     [Fact]
